@@ -90,10 +90,13 @@ namespace Valneza.Tests
         }
 
         [Fact]
-        public void StaleOwnerCountsAsNoOwner()
+        public void StaleOwnerAndStaleUsersAheadAreSkipped()
         {
             LorneNia frozen = new LorneNia(3600000);
+            LorneNia frozenWaiting = new LorneNia(3600000);
             Assert.Equal(FAC_RES.Owner, frozen.StartFAC(file));
+            frozenWaiting.StartFAC(file);
+            Assert.Equal(FAC_RES.Edit, frozenWaiting.Wait());
             Assert.Equal(FAC_RES.Read, b.StartFAC(file));
             Thread.Sleep(2500);
             Assert.Equal(FAC_RES.Owner, b.Wait());
