@@ -1,10 +1,15 @@
 using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using AutoUpdateClient;
 using Valneza.Utils.LorneNia;
 
 namespace Valneza.Examples
 {
     /// <summary>
-    /// Tries the libraries by hand: "fac FILE" runs shared-file access control on FILE.
+    /// Tries the libraries by hand: "fac FILE" runs shared-file access control on FILE, "com URL APP
+    /// VERSION DESTDIR" asks the update service through CheckerCOM as a native COM client would.
     /// </summary>
     static class Program
     {
@@ -12,7 +17,9 @@ namespace Valneza.Examples
         {
             if (args.Length == 2 && args[0] == "fac")
                 return Fac(args[1]);
-            Console.Error.WriteLine("usage: fac FILE");
+            if (args.Length == 5 && args[0] == "com")
+                return Com(args[1], args[2], args[3], args[4]);
+            Console.Error.WriteLine("usage: fac FILE | com URL APP VERSION DESTDIR");
             return 2;
         }
 
@@ -55,6 +62,55 @@ namespace Valneza.Examples
                 }
             }
             fac.StopFAC();
+            return 0;
+        }
+    
+        static int Com(string url, string app, string version, string destDir)
+        {
+            CheckerCOM checker = new CheckerCOM();
+            checker.Adres = url;
+            IProgramInfoCOM program = checker.GetProgramInfo(app);
+            if (program == null)
+            {
+                Console.WriteLine("GetProgramInfo: null");
+                return 1;
+            }
+            Console.WriteLine("GetProgramInfo: id {0}, {1} ({2}), every {3} days", program.Id, program.Name, program.FullName, program.UpdPeriod);
+            IAppBaseCOM newest = checker.GetNewestVersion(app, version);
+            Console.WriteLine("GetNewestVersion: " + (newest == null ? "null" : string.Format("{0}, {1}, {2}", newest.Name, newest.Monit, newest.Link)));
+            IAppInfoCOM update = checker.GetUpdateInfo(app, version);
+            Console.WriteLine("GetUpdateInfo: " + (update == null ? "null" : string.Format("{0}, versions {1}, critical {2}, {3}, {4}",
+                update.Name, string.Join(" ", update.Versions), update.IsCritical, update.Monit, update.Updateurl)));
+            Console.WriteLine("IsCriticalPatchAvailable: " + checker.IsCriticalPatchAvailable(app, version));
+            Console.WriteLine("IsRecomendedPatchAvailable: " + checker.IsRecomendedPatchAvailable(app, version));
+            foreach (MarketingInfoCOM m in checker.GetMarketingInfo(new int[] { program.Id }, 0))
+                Console.WriteLine("GetMarketingInfo: {0} {1}: {2} {3}", m.Id, m.Name, m.Description, m.Link);
+            if (update == null)
+                return 0;
+
+            // A native client hands function pointers to its callbacks; these delegates stand for
+            // them and are kept alive until the download ends.
+            ManualResetEvent done = new ManualResetEvent(false);
+            DownloadProgressChangedEventHandlerCOM progress = delegate(long received, long total, int percent)
+            {
+                Console.WriteLine("progress: {0} of {1} bytes, {2}%", received, total, percent);
+            };
+            AsyncCompletedEventHandlerCOM completed = delegate(bool cancelled, IUpdCliErrorInfo errorInfo)
+            {
+                Console.WriteLine("completed: cancelled {0}, error {1}", cancelled, errorInfo == null ? "none" : errorInfo.errorMsg);
+                done.Set();
+            };
+            Checker.DownloadReRunHandler reRun = delegate { Console.WriteLine("rerun: a download is already running"); };
+            checker.AddDownloadProgressDelegate(Marshal.GetFunctionPointerForDelegate(progress));
+            checker.AddCompletedDownloadDelegate(Marshal.GetFunctionPointerForDelegate(completed));
+            checker.AddReRunDelegate(Marshal.GetFunctionPointerForDelegate(reRun));
+            string file = Path.Combine(destDir, Path.GetFileName(new Uri(update.Updateurl).LocalPath));
+            Console.WriteLine("Download: {0} -> {1}", checker.Download(update.Updateurl, file), file);
+            done.WaitOne();
+            GC.KeepAlive(progress);
+            GC.KeepAlive(completed);
+            GC.KeepAlive(reRun);
+            checker.Dispose();
             return 0;
         }
     }
