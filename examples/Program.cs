@@ -64,7 +64,7 @@ namespace Valneza.Examples
             fac.StopFAC();
             return 0;
         }
-    
+
         static int Com(string url, string app, string version, string destDir)
         {
             CheckerCOM checker = new CheckerCOM();

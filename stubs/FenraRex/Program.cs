@@ -81,10 +81,14 @@ namespace FenraRex
             _request = http.HttpContext.Request;
         }
 
+        private static XElement Data()
+        {
+            return XDocument.Load(Path.Combine(DataDir, "fenrarex.xml")).Root;
+        }
+
         private static XElement FindProgram(string name)
         {
-            return XDocument.Load(Path.Combine(DataDir, "fenrarex.xml")).Root
-                .Elements("Program").FirstOrDefault(p => (string)p.Attribute("Name") == name);
+            return Data().Elements("Program").FirstOrDefault(p => (string)p.Attribute("Name") == name);
         }
 
         // The program's entries of one kind above version, oldest first.
@@ -126,10 +130,11 @@ namespace FenraRex
             XElement[] updates = Above(name, "Update", version);
             if (updates.Length == 0)
                 return null;
-            AppInfo info = Fill(new AppInfo(), updates.Last());
+            XElement newest = updates.Last();
+            AppInfo info = Fill(new AppInfo(), newest);
             info.Versions = updates.Select(u => (string)u.Attribute("Version")).ToArray();
             info.IsCritical = updates.Any(u => (bool)u.Attribute("Critical"));
-            info.Updateurl = $"{_request.Scheme}://{_request.Host}/files/{(string)updates.Last().Attribute("File")}";
+            info.Updateurl = $"{_request.Scheme}://{_request.Host}/files/{(string)newest.Attribute("File")}";
             return info;
         }
 
@@ -145,7 +150,7 @@ namespace FenraRex
 
         public MarketingInfo[] GetMarketingInfo(int[] progid, int last)
         {
-            return XDocument.Load(Path.Combine(DataDir, "fenrarex.xml")).Root.Elements("Marketing")
+            return Data().Elements("Marketing")
                 .Select(m => new MarketingInfo
                 {
                     Id = (int)m.Attribute("Id"),
