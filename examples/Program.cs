@@ -1,25 +1,32 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Windows.Forms;
 using AutoUpdateClient;
+using Valneza.AutoUpdateN5;
 using Valneza.Utils.LorneNia;
 
 namespace Valneza.Examples
 {
     /// <summary>
     /// Tries the libraries by hand: "fac FILE" runs shared-file access control on FILE, "com URL APP
-    /// VERSION DESTDIR" asks the update service through CheckerCOM as a native COM client would.
+    /// VERSION DESTDIR" asks the update service through CheckerCOM as a native COM client would,
+    /// "update URL APP VERSION DIR" shows the update dialog for APP.
     /// </summary>
     static class Program
     {
+        [STAThread]
         static int Main(string[] args)
         {
             if (args.Length == 2 && args[0] == "fac")
                 return Fac(args[1]);
             if (args.Length == 5 && args[0] == "com")
                 return Com(args[1], args[2], args[3], args[4]);
-            Console.Error.WriteLine("usage: fac FILE | com URL APP VERSION DESTDIR");
+            if (args.Length == 5 && args[0] == "update")
+                return Update(args[1], args[2], args[3], args[4]);
+            Console.Error.WriteLine("usage: fac FILE | com URL APP VERSION DESTDIR | update URL APP VERSION DIR");
             return 2;
         }
 
@@ -111,6 +118,38 @@ namespace Valneza.Examples
             GC.KeepAlive(completed);
             GC.KeepAlive(reRun);
             checker.Dispose();
+            return 0;
+        }
+
+        static int Update(string url, string app, string version, string dir)
+        {
+            using (Updater updater = new Updater())
+            {
+                updater.Adres = url;
+                updater.RegisterApp(app, version);
+                updater.LocalDir = dir;
+                try
+                {
+                    updater.Test();
+                }
+                catch (InvalidOperationException e)
+                {
+                    Console.WriteLine("Test: " + e.Message);
+                    return 1;
+                }
+                UpdateInfo info = updater.GetUpdateInfo() ?? updater.GetNewVersionInfo();
+                Console.WriteLine(info == null ? "no update and no new version" : string.Format("{0} {1}, critical {2}: {3}",
+                    info.Type, info.Version, info.IsCritical, info.Monit));
+                updater.DownloadFileCompleted += delegate(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+                {
+                    Console.WriteLine("download ended: cancelled {0}, error {1}", e.Cancelled, e.Error == null ? "none" : e.Error.Message);
+                };
+                Console.WriteLine("Pokaz: " + new UpdateInfoDlg().Pokaz(updater, info, true));
+                // The progress dialog is not modal; its messages need a loop until it is closed.
+                DownloadProgressDlg progress = Application.OpenForms.OfType<DownloadProgressDlg>().FirstOrDefault();
+                if (progress != null)
+                    Application.Run(progress);
+            }
             return 0;
         }
     }

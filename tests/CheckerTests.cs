@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Threading;
 using AutoUpdateClient;
@@ -68,13 +69,21 @@ namespace Valneza.Tests
                 string url = stub.Address + "/files/demo-1.0.1.txt";
 
                 Assert.True(checker.Download(url, Path.Combine(dir, "a.txt")));
-                Assert.False(checker.Download(url, Path.Combine(dir, "b.txt")));
                 Assert.True(WaitHandle.WaitAll(new WaitHandle[] { ended, progressed }, 20000));
                 Assert.Null(end.Error);
                 Assert.False(end.Cancelled);
-                Assert.Equal(1, reRuns);
                 Assert.Equal(File.ReadAllText(stub.UpdateFile("demo-1.0.1.txt")), File.ReadAllText(Path.Combine(dir, "a.txt")));
-                Assert.False(File.Exists(Path.Combine(dir, "b.txt")));
+
+                TcpListener listener;
+                ended.Reset();
+                Assert.True(checker.Download(FenraRexStub.Silent(out listener), Path.Combine(dir, "b.txt")));
+                Assert.False(checker.Download(url, Path.Combine(dir, "c.txt")));
+                Assert.Equal(1, reRuns);
+                checker.CancelDownload();
+                Assert.True(ended.WaitOne(20000));
+                Assert.True(end.Cancelled);
+                Assert.False(File.Exists(Path.Combine(dir, "c.txt")));
+                listener.Stop();
             }
         }
 
@@ -101,17 +110,20 @@ namespace Valneza.Tests
             com.AddReRunDelegate(Marshal.GetFunctionPointerForDelegate(reRun));
 
             Assert.True(com.Download(update.Updateurl, Path.Combine(dir, "a.txt")));
-            Assert.False(com.Download(update.Updateurl, Path.Combine(dir, "b.txt")));
             Assert.True(WaitHandle.WaitAll(new WaitHandle[] { ended, progressed }, 20000));
             Assert.Null(ends[0]);
-            Assert.Equal(1, reRuns);
 
+            TcpListener listener;
             ended.Reset();
-            com.RemoveReRunDelegate(Marshal.GetFunctionPointerForDelegate(reRun));
-            Assert.True(com.Download(update.Updateurl, Path.Combine(dir, "c.txt")));
-            Assert.False(com.Download(update.Updateurl, Path.Combine(dir, "d.txt")));
-            Assert.True(ended.WaitOne(20000));
+            Assert.True(com.Download(FenraRexStub.Silent(out listener), Path.Combine(dir, "b.txt")));
+            Assert.False(com.Download(update.Updateurl, Path.Combine(dir, "c.txt")));
             Assert.Equal(1, reRuns);
+            com.RemoveReRunDelegate(Marshal.GetFunctionPointerForDelegate(reRun));
+            Assert.False(com.Download(update.Updateurl, Path.Combine(dir, "d.txt")));
+            Assert.Equal(1, reRuns);
+            com.CancelDownload();
+            Assert.True(ended.WaitOne(20000));
+            listener.Stop();
 
             ended.Reset();
             Assert.True(com.Download(stub.Address + "/files/brak.txt", Path.Combine(dir, "e.txt")));

@@ -60,6 +60,14 @@ namespace Valneza.Tests
             return port;
         }
 
+        // An address whose listener never answers, so a download from it runs until it is cancelled.
+        public static string Silent(out TcpListener listener)
+        {
+            listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/x.txt";
+        }
+
         public string UpdateFile(string name)
         {
             return Path.Combine(Root, "stubs", "FenraRex", "files", name);
