@@ -123,6 +123,9 @@ namespace Valneza.Examples
 
         static int Update(string url, string app, string version, string dir)
         {
+            // Under Mono, Windows Forms sometimes cannot open the display when GDI+ starts right
+            // before it ("Could not open display"); GDI+ is started ahead of the dialog.
+            new System.Drawing.Bitmap(1, 1).Dispose();
             using (Updater updater = new Updater())
             {
                 updater.Adres = url;

@@ -21,6 +21,9 @@ namespace Valneza.Tests
 
         public FenraRexStub()
         {
+            // Under Mono, Windows Forms sometimes cannot open the display when GDI+ starts right
+            // before it ("Could not open display"); GDI+ is started here, well before the first form.
+            new System.Drawing.Bitmap(1, 1).Dispose();
             Root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(Root, "Valneza.slnx")))
                 Root = Path.GetDirectoryName(Root.TrimEnd(Path.DirectorySeparatorChar));
