@@ -154,6 +154,23 @@ namespace Valneza.Tests
             Assert.Equal("Pobieranie zakończone.", progress.Controls["lblStatus"].Text);
             ((Button)progress.Controls["btnClose"]).PerformClick();
             Assert.True(progress.IsDisposed);
+
+            // A later dialog, with its own updater, gets a progress dialog for its own file.
+            using (Updater other = new Updater())
+            {
+                other.Adres = stub.Url;
+                other.LocalDir = Path.Combine(dir, "inny");
+                other.RegisterApp("Demo", "1.0.2");
+                ended = false;
+                other.DownloadFileCompleted += delegate { ended = true; };
+                dlg = new UpdateInfoDlg();
+                Pokaz(dlg, other, other.GetUpdateInfo(), () => ((Button)dlg.Controls["btnDownload"]).PerformClick());
+                progress = Application.OpenForms.OfType<DownloadProgressDlg>().Single();
+                PumpUntil(() => ended);
+                Assert.Equal(Path.Combine(dir, "inny", "1.0.3", "demo-1.0.3.txt"), progress.Controls["lblFile"].Text);
+                Assert.Equal("Pobieranie zakończone.", progress.Controls["lblStatus"].Text);
+                progress.Close();
+            }
         }
 
         [Fact]

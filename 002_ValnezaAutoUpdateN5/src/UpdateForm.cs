@@ -67,9 +67,9 @@ namespace Valneza.AutoUpdateN5 {
                 // 2.1 becomes "LocalDir\2.1\setup.exe".
                 string file = System.IO.Path.Combine(localDir, System.IO.Path.GetFileName(_updinfo.UpdateUrl));
 
-                // The creator is static, so it is built once and shared by every instance of this
-                // dialog.
-                if (_nm == null) {
+                // The creator is static and shared by every instance of this dialog; while no
+                // progress dialog is open it is built again for this dialog's file and updater.
+                if (_nm == null || !_nm.IsDialogOpen()) {
                     _nm = new Valneza.Utils.CommonUtils.NonModalFormCreator(
                         () => {
                             var dp = new DownloadProgressDlg(_updater) ;

@@ -553,10 +553,9 @@ namespace AutoUpdateClient
                     res.Name = inf.Name;
                     res.Updateurl = inf.Updateurl;
                     List<string> vers = new List<string>();
-                    // If the service returns a null Versions array, this loop throws and the whole
-                    // call returns null.
-                    foreach (string s in inf.Versions)
-                        vers.Add(s);
+                    if (inf.Versions != null)
+                        foreach (string s in inf.Versions)
+                            vers.Add(s);
                     res.Versions = vers.ToArray();
                 }
                 return res;
