@@ -36,7 +36,7 @@ namespace Valneza.Utils.LorneNia {
         internal FACUser GetOwner() {
             // Root is re-selected on every call because the document may have been reloaded since
             // construction, leaving the cached node stale.
-            root = (XmlNode)SelectSingleNode("/FACDoc");
+            root = SelectSingleNode("/FACDoc");
 			XmlNode ownerNode = root.SelectSingleNode("Owner");
             if (ownerNode != null) {
                 // May still return null if any owner field is missing or unparsable.
@@ -54,7 +54,7 @@ namespace Valneza.Utils.LorneNia {
             // just leaves no owner.
             this.RemoveOwner();
             if (us != null) {
-                root = (XmlNode)SelectSingleNode("/FACDoc");
+                root = SelectSingleNode("/FACDoc");
                 SetUser(us, root, "Owner");
             } else {
                 this.RemoveOwner();
@@ -65,7 +65,7 @@ namespace Valneza.Utils.LorneNia {
         /// Remove Owner from control file
         /// </summary>
         internal void RemoveOwner() {
-            root = (XmlNode)SelectSingleNode("/FACDoc");
+            root = SelectSingleNode("/FACDoc");
             XmlNode ownerNode = root.SelectSingleNode("Owner");
             if (ownerNode != null) {
                 root.RemoveChild(ownerNode);
@@ -104,7 +104,7 @@ namespace Valneza.Utils.LorneNia {
             // matches usQ order. An empty usQ leaves no Queue element at all.
             this.RemoveWholeQueue();
             if (usQ.Count > 0) {
-                root = (XmlNode)SelectSingleNode("/FACDoc");
+                root = SelectSingleNode("/FACDoc");
                 XmlNode queueNode = root.SelectSingleNode("Queue");
                 if (queueNode == null) {
                     queueNode = CreateElement("Queue");
@@ -121,8 +121,8 @@ namespace Valneza.Utils.LorneNia {
 		/// <summary>
 		/// Remove User from Waiting Queue in control file
 		/// </summary>
-		internal void RemoveUserFormQueue( FACUser us ) {
-			root = (XmlNode)SelectSingleNode( "/FACDoc" );
+		internal void RemoveUserFromQueue( FACUser us ) {
+			root = SelectSingleNode( "/FACDoc" );
 			XmlNode queueNode = root.SelectSingleNode( "Queue" );
 
 			if ( queueNode != null ) {
@@ -146,7 +146,7 @@ namespace Valneza.Utils.LorneNia {
 		/// Remove whole Users Queue from control file
 		/// </summary>
 		private void RemoveWholeQueue() {
-			root = (XmlNode)SelectSingleNode("/FACDoc");
+			root = SelectSingleNode("/FACDoc");
 			XmlNode queueNode = root.SelectSingleNode("Queue");
 			if ( queueNode != null ) {
 				root.RemoveChild( queueNode );
@@ -163,7 +163,7 @@ namespace Valneza.Utils.LorneNia {
 		}
 
         private DateTime GetControlledWrTime() {
-            root = (XmlNode)SelectSingleNode("/FACDoc");
+            root = SelectSingleNode("/FACDoc");
 			XmlNode headerNode = root.SelectSingleNode("Header");
             if (headerNode != null) {
                 return Convert.ToDateTime(headerNode.SelectSingleNode("fileWrTime").InnerText);
